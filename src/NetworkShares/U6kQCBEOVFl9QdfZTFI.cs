@@ -127,7 +127,14 @@ namespace NetworkShares
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool ValidatePath(string a)
 		{
-			return true;
+			foreach (ShareInfoBuffer share in GetShares())
+			{
+				if (string.Equals(share.Path, a, StringComparison.OrdinalIgnoreCase))
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -138,7 +145,13 @@ namespace NetworkShares
 			int total_count;
 			int resume_handle;
 			NetShareApi.NetShareEnum(null, 502, out qbuff, -1, out item_count, out total_count, out resume_handle);
-			return null;
+			List<ShareInfoBuffer> shares = new List<ShareInfoBuffer>();
+			for (int i = 0; i < item_count; i++)
+			{
+				shares.Add((ShareInfoBuffer)Marshal.PtrToStructure(qbuff + i * Marshal.SizeOf(typeof(ShareInfoBuffer)), typeof(ShareInfoBuffer)));
+			}
+			NetShareApi.NetApiBufferFree(qbuff);
+			return shares;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -28,6 +28,11 @@ namespace VirtualRouter.Caching
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public PageCache() => mmeNFhEyPVqKdImSrt(this);
 
+		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private static void mmeNFhEyPVqKdImSrt(object instance)
+		{
+		}
+
 		private int _reserved1;
 
 		private int _reserved2;

@@ -17,6 +17,11 @@ namespace VirtualRouter.Properties
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal Resources() => cwKTEk4m5USU7BahZ9(this);
 
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static void cwKTEk4m5USU7BahZ9(object instance)
+		{
+		}
+
 		[EditorBrowsable(EditorBrowsableState.Advanced)]
 		internal static ResourceManager CachedResourceManager
 		{

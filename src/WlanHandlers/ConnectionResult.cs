@@ -1,0 +1,6 @@
+namespace WlanHandlers
+{
+    internal class ConnectionResult
+    {
+    }
+}

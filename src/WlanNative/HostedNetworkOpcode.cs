@@ -1,0 +1,10 @@
+namespace WlanNative
+{
+    public enum HostedNetworkOpcode
+    {
+        ConnectionSettings,
+        SecuritySettings,
+        StationProfile,
+        Enable
+    }
+}
