@@ -214,15 +214,11 @@ namespace WlanNative
                        ref IntPtr dataAddress,
                        IntPtr pReserved1);
 
-        /// <summary>
-        /// The buffer is passed as an immutable string, so any text the native side writes into it
-        /// is not reliably seen on the managed side.
-        /// </summary>
         [DllImport("Wlanapi.dll", SetLastError = true, CharSet = CharSet.Unicode)]
         public static extern UInt32 WlanReasonCodeToString
                       (UInt32 reasonCode,
                        UInt32 reasonStringSizeInChars,
-                       string pReasonStringBuffer,
+                       System.Text.StringBuilder pReasonStringBuffer,
                        IntPtr pReserved);
 
         /// <summary>
@@ -270,7 +266,7 @@ namespace WlanNative
                        ref Guid interfaceGuid,
                        WlanOpcode opCode,
                        UInt32 dataSize,
-                       ref Object dataBuf,
+                       IntPtr dataBuf,
                        IntPtr pReserved);
 
         /// <summary>
