@@ -39,11 +39,12 @@ enum { IDLE = 1, ACTIVE = 2, CONNECTED = 1, DISCONNECTED_STATE = 4, INVALID_PROF
 static const uint8_t adapter[16] = { 0x57, 0x4c, 0x41, 0x4e, 1, 0, 0, 0, 0x80, 0, 0, 0, 0, 0, 0, 1 };
 static struct { int open; callback cb; void *ctx; uint32_t mask; } clients[HANDLES];
 static struct { wchar16 name[256]; wchar16 *xml; } profiles[PROFILES];
-static int profile_count, connected;
+static int profile_count;
+static uint32_t interface_state = DISCONNECTED_STATE;
 static dot11_ssid connected_ssid;
 /* Interface values by opcode: autoconf and background scan on, infrastructure, extensible station. */
 static uint32_t values[13] = { [1] = 1, [2] = 1, [5] = 1, [12] = 1 };
-#define SETTABLE 0x102Eu /* opcodes 1, 2, 3, 5 and 12 take a DWORD or BOOL */
+#define SETTABLE(opcode) ((opcode) <= 12 && 0x102Eu >> (opcode) & 1) /* 1, 2, 3, 5 and 12 take a DWORD or BOOL */
 static struct { connection_settings settings; uint32_t enabled, state, passphrase, persistent; char *key; } hosted = { .state = IDLE };
 
 static size_t wlen(const wchar16 *s)
@@ -215,7 +216,7 @@ uint32_t WlanEnumInterfaces(void *h, void *reserved, interface_list **list)
 	memcpy(l->guid, adapter, 16);
 	for (int i = 0; description[i]; i++)
 		l->description[i] = description[i];
-	l->state = connected ? CONNECTED : DISCONNECTED_STATE;
+	l->state = interface_state;
 	return OK;
 }
 
@@ -245,7 +246,7 @@ uint32_t WlanGetAvailableNetworkList(void *h, const uint8_t *guid, uint32_t flag
 		a->quality = nets[k].quality;
 		a->auth = 7;
 		a->cipher = 4;
-		if (connected && same_ssid(&connected_ssid, &a->ssid))
+		if (interface_state == CONNECTED && same_ssid(&connected_ssid, &a->ssid))
 			a->flags |= 1;
 		for (int p = 0; p < profile_count; p++) {
 			dot11_ssid ssid = profile_ssid(p);
@@ -264,10 +265,10 @@ uint32_t WlanQueryInterface(void *h, const uint8_t *guid, uint32_t opcode, void 
 	uint32_t r = check(h, guid);
 	if (r)
 		return r;
-	if (opcode != 6 && (opcode > 12 || !(SETTABLE >> opcode & 1)))
+	if (opcode != 6 && !SETTABLE(opcode))
 		return NOT_SUPPORTED;
 	*data = malloc(*size = sizeof(uint32_t));
-	**data = opcode == 6 ? (connected ? CONNECTED : DISCONNECTED_STATE) : values[opcode];
+	**data = opcode == 6 ? interface_state : values[opcode];
 	return OK;
 }
 
@@ -276,7 +277,7 @@ uint32_t WlanSetInterface(void *h, const uint8_t *guid, uint32_t opcode, uint32_
 	uint32_t r = check(h, guid);
 	if (r)
 		return r;
-	if (opcode > 12 || !(SETTABLE >> opcode & 1))
+	if (!SETTABLE(opcode))
 		return NOT_SUPPORTED;
 	if (size != sizeof(uint32_t) || !data)
 		return INVALID_PARAMETER;
@@ -388,7 +389,7 @@ uint32_t WlanConnect(void *h, const uint8_t *guid, const connection_parameters *
 	dot11_ssid ssid = profile_ssid(i);
 	for (int k = 0; k < n; k++)
 		if (same_ssid(&ssid, &nets[k].ssid)) {
-			connected = 1;
+			interface_state = CONNECTED;
 			connected_ssid = ssid;
 			notify(ACM, CONNECTION_COMPLETE, NULL, 0);
 			return OK;
@@ -401,7 +402,7 @@ uint32_t WlanDisconnect(void *h, const uint8_t *guid, void *reserved)
 	uint32_t r = check(h, guid);
 	if (r)
 		return r;
-	connected = 0;
+	interface_state = DISCONNECTED_STATE;
 	notify(ACM, DISCONNECTED, NULL, 0);
 	return OK;
 }
