@@ -23,7 +23,7 @@ namespace NetworkShares
 
 		[SpecialName]
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public void AddShared(EventHandler a)
+		public void AddShared(EventHandler handler)
 		{
 			EventHandler eventHandler = shared;
 			EventHandler eventHandler2;
@@ -32,7 +32,7 @@ namespace NetworkShares
 			do
 			{
 				eventHandler2 = eventHandler;
-				EventHandler value = (EventHandler)Delegate.Combine(eventHandler2, a);
+				EventHandler value = (EventHandler)Delegate.Combine(eventHandler2, handler);
 				eventHandler = Interlocked.CompareExchange(ref shared, value, eventHandler2);
 			}
 			while (eventHandler != eventHandler2);
@@ -40,61 +40,57 @@ namespace NetworkShares
 
 		[SpecialName]
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public void RemoveShared(EventHandler a)
+		public void RemoveShared(EventHandler handler)
 		{
 			EventHandler eventHandler = shared;
 			EventHandler eventHandler2;
 			do
 			{
 				eventHandler2 = eventHandler;
-				EventHandler value = (EventHandler)Delegate.Remove(eventHandler2, a);
+				EventHandler value = (EventHandler)Delegate.Remove(eventHandler2, handler);
 				eventHandler = Interlocked.CompareExchange(ref shared, value, eventHandler2);
 			}
 			while (eventHandler != eventHandler2);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public string CreateShare(string a)
+		public string CreateShare(string path)
 		{
-			bool flag = !Directory.Exists(a);
-			if (flag)
+			if (!Directory.Exists(path))
 			{
 				throw new Exception("目录不存在");
 			}
-			bool flag2 = ValidatePath(a);
-			if (flag2)
+			if (ValidatePath(path))
 			{
 				throw new Exception("路径已被共享");
 			}
 			ShareInfoBuffer shareInfo = default(ShareInfoBuffer);
 			// The share name is the last path segment without its extension, e.g.
 			// "C:\data\my.docs" is shared as "my".
-			shareInfo.NetName = Path.GetFileNameWithoutExtension(a);
+			shareInfo.NetName = Path.GetFileNameWithoutExtension(path);
 			shareInfo.ShareType = 0u;
 			shareInfo.Remark = "";
 			shareInfo.Permissions = 127;
 			shareInfo.MaxUses = -1;
 			shareInfo.CurrentUses = 0;
-			shareInfo.LocalPath = a;
+			shareInfo.LocalPath = path;
 			shareInfo.Password = IntPtr.Zero;
 			shareInfo.Reserved = 0;
 			shareInfo.SecurityDescriptor = IntPtr.Zero;
 			uint parameterError;
 			// A null server name targets the local machine. Level 502 must match the
 			// ShareInfoBuffer field layout.
-			uint num = NetShareApi.NetShareAdd(null, 502, ref shareInfo, out parameterError);
-			bool exists = num != 0u;
-			if (exists)
+			uint error = NetShareApi.NetShareAdd(null, 502, ref shareInfo, out parameterError);
+			if (error != (uint)NetError.Success)
 			{
-				string arg = null;
+				string description = null;
 				// The error name is added only when NetError defines the code; parameterError is
 				// always included.
-				bool value = Enum.IsDefined(typeof(NetError), (object)num);
-				if (value)
+				if (Enum.IsDefined(typeof(NetError), error))
 				{
-					arg = "。描述：" + ((NetError)num).ToString();
+					description = "。描述：" + ((NetError)error).ToString();
 				}
-				throw new Exception(string.Format("共享失败，错误码：{0},{1}{2}", num, parameterError, arg));
+				throw new Exception(string.Format("共享失败，错误码：{0},{1}{2}", error, parameterError, description));
 			}
 			// Raised only after the system accepted the share.
 			shared(this, EventArgs.Empty);
@@ -102,34 +98,33 @@ namespace NetworkShares
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public void DeleteShare(string a)
+		public void DeleteShare(string shareName)
 		{
-			uint num = NetShareApi.NetShareDel(null, a, 0);
-			bool flag = num != 0u;
-			if (flag)
+			uint error = NetShareApi.NetShareDel(null, shareName, 0);
+			if (error != (uint)NetError.Success)
 			{
-				throw new Exception(((NetError)num).ToString());
+				throw new Exception(((NetError)error).ToString());
 			}
 			shared(this, EventArgs.Empty);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public void DeleteShares(IEnumerable<string> a)
+		public void DeleteShares(IEnumerable<string> shareNames)
 		{
 			// Stops at the first failure. Shares already removed stay removed and have raised
 			// their events.
-			foreach (string item in a)
+			foreach (string shareName in shareNames)
 			{
-				DeleteShare(item);
+				DeleteShare(shareName);
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public bool ValidatePath(string a)
+		public bool ValidatePath(string path)
 		{
 			foreach (ShareInfoBuffer share in GetShares())
 			{
-				if (string.Equals(share.Path, a, StringComparison.OrdinalIgnoreCase))
+				if (string.Equals(share.Path, path, StringComparison.OrdinalIgnoreCase))
 				{
 					return true;
 				}
