@@ -106,27 +106,27 @@ namespace WlanNative
         [DllImport("Wlanapi.dll", SetLastError = false)]
         public static extern UInt32 WlanHostedNetworkForceStart
               (IntPtr clientHandle,
-              out HostedNetworks.HostedNetworkReason p1, IntPtr p2);
+              out HostedNetworks.HostedNetworkReason reason, IntPtr reserved);
 
         [DllImport("Wlanapi.dll", SetLastError = false)]
         public static extern UInt32 WlanHostedNetworkForceStop
               (IntPtr clientHandle,
-              out HostedNetworks.HostedNetworkReason p1, IntPtr p2);
+              out HostedNetworks.HostedNetworkReason reason, IntPtr reserved);
 
         [DllImport("Wlanapi.dll", SetLastError = false)]
         public static extern UInt32 WlanHostedNetworkInitSettings
               (IntPtr clientHandle,
-              out HostedNetworks.HostedNetworkReason p1, IntPtr p2);
+              out HostedNetworks.HostedNetworkReason reason, IntPtr reserved);
 
         /// <summary>
-        /// p3 points to native memory of p2 bytes whose meaning depends on p4 and the opcode; it is
-        /// not owned by the managed side.
+        /// data points to native memory of dataSize bytes laid out as the opcode says; it is not
+        /// owned by the managed side.
         /// </summary>
         [DllImport("Wlanapi.dll", SetLastError = false)]
         public static extern UInt32 WlanHostedNetworkQueryProperty
               (IntPtr clientHandle,
-              HostedNetworkOpcode p1, out uint p2, out IntPtr p3,
-              out HostedNetworkData p4, IntPtr p5);
+              HostedNetworkOpcode opCode, out uint dataSize, out IntPtr data,
+              out HostedNetworkData valueType, IntPtr reserved);
 
         /// <summary>
         /// The key string is marshalled as ANSI (LPStr), not Unicode, unlike the profile functions
@@ -135,59 +135,58 @@ namespace WlanNative
         [DllImport("Wlanapi.dll", SetLastError = false)]
         public static extern UInt32 WlanHostedNetworkQuerySecondaryKey
               (IntPtr clientHandle,
-              out uint p1,
+              out uint keyLength,
               [MarshalAs(UnmanagedType.LPStr)]
-              out string p2, out bool p3, out bool p4,
-              out HostedNetworks.HostedNetworkReason p5, IntPtr p6);
+              out string key, out bool isPassphrase, out bool persistent,
+              out HostedNetworks.HostedNetworkReason reason, IntPtr reserved);
 
         /// <summary>
-        /// Despite its name, dataSize receives a native pointer to the status data, not a byte
-        /// count.
+        /// status receives a native pointer to the status data.
         /// </summary>
         [DllImport("Wlanapi.dll", SetLastError = false)]
         public static extern UInt32 WlanHostedNetworkQueryStatus
                       (IntPtr clientHandle,
-                       out IntPtr dataSize,
+                       out IntPtr status,
                        IntPtr reserved);
 
         [DllImport("Wlanapi.dll", SetLastError = false)]
         public static extern UInt32 WlanHostedNetworkRefreshSecuritySettings
               (IntPtr clientHandle,
-              out HostedNetworks.HostedNetworkReason p1, IntPtr p2);
+              out HostedNetworks.HostedNetworkReason reason, IntPtr reserved);
 
         /// <summary>
-        /// p3 must point to p2 bytes of data laid out as the chosen opcode expects.
+        /// data must point to dataSize bytes laid out as the chosen opcode expects.
         /// </summary>
         [DllImport("Wlanapi.dll", SetLastError = false)]
         public static extern UInt32 WlanHostedNetworkSetProperty
               (IntPtr clientHandle,
-              HostedNetworkOpcode p1,
-              uint p2, IntPtr p3,
-              out HostedNetworks.HostedNetworkReason p4, IntPtr p5);
+              HostedNetworkOpcode opCode,
+              uint dataSize, IntPtr data,
+              out HostedNetworks.HostedNetworkReason reason, IntPtr reserved);
 
         /// <summary>
-        /// The key is passed as an ANSI string; p3 and p4 are marshalled as four-byte Win32 BOOL
-        /// values.
+        /// The key is passed as an ANSI string; isPassphrase and persistent are marshalled as
+        /// four-byte Win32 BOOL values.
         /// </summary>
         [DllImport("Wlanapi.dll", SetLastError = false)]
         public static extern UInt32 WlanHostedNetworkSetSecondaryKey
               (IntPtr clientHandle,
-              uint p1,
+              uint keyLength,
               [In]
               [MarshalAs(UnmanagedType.LPStr)]
-              string p2,
-              bool p3, bool p4,
-              out HostedNetworks.HostedNetworkReason p5, IntPtr p6);
+              string key,
+              bool isPassphrase, bool persistent,
+              out HostedNetworks.HostedNetworkReason reason, IntPtr reserved);
 
         [DllImport("Wlanapi.dll", SetLastError = false)]
         public static extern UInt32 WlanHostedNetworkStartUsing
               (IntPtr clientHandle,
-              out HostedNetworks.HostedNetworkReason p1, IntPtr p2);
+              out HostedNetworks.HostedNetworkReason reason, IntPtr reserved);
 
         [DllImport("Wlanapi.dll", SetLastError = false)]
         public static extern UInt32 WlanHostedNetworkStopUsing
               (IntPtr clientHandle,
-              out HostedNetworks.HostedNetworkReason p1, IntPtr p2);
+              out HostedNetworks.HostedNetworkReason reason, IntPtr reserved);
 
         /// <summary>
         /// The handle written to clientHandle is needed by every other call here and should finally
@@ -212,7 +211,7 @@ namespace WlanNative
                        IntPtr pReserved,
                        out UInt32 dataSize,
                        ref IntPtr dataAddress,
-                       IntPtr pReserved1);
+                       IntPtr valueType);
 
         [DllImport("Wlanapi.dll", SetLastError = true, CharSet = CharSet.Unicode)]
         public static extern UInt32 WlanReasonCodeToString
@@ -251,9 +250,9 @@ namespace WlanNative
         public static extern UInt32 WlanScan
                       (IntPtr clientHandle,
                        ref Guid interfaceGuid,
-                       IntPtr p1,
-                       IntPtr p2,
-                       IntPtr p3);
+                       IntPtr ssid,
+                       IntPtr ieData,
+                       IntPtr reserved);
 
         //WlanSetInterface
         //clientHandle is mandatory
@@ -292,7 +291,7 @@ namespace WlanNative
         public static extern UInt32 WlanSetProfileList
                       (IntPtr clientHandle,
                        ref Guid interfaceGuid,
-                       UInt32 flags,
+                       UInt32 itemCount,
                        string[] plistStrings,
                        IntPtr pReserved);
 
