@@ -113,9 +113,9 @@ namespace NetworkShares
 		{
 			// Stops at the first failure. Shares already removed stay removed and have raised
 			// their events.
-			foreach (string shareName in shareNames)
+			foreach (string item in shareNames)
 			{
-				DeleteShare(shareName);
+				DeleteShare(item);
 			}
 		}
 
