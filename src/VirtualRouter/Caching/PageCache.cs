@@ -26,10 +26,10 @@ namespace VirtualRouter.Caching
 		}
 
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public PageCache() => mmeNFhEyPVqKdImSrt(this);
+		public PageCache() => Initialize(this);
 
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private static void mmeNFhEyPVqKdImSrt(object instance)
+		private static void Initialize(object instance)
 		{
 		}
 

@@ -15,10 +15,10 @@ namespace VirtualRouter.Properties
 	internal partial class Resources
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal Resources() => cwKTEk4m5USU7BahZ9(this);
+		internal Resources() => Initialize(this);
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private static void cwKTEk4m5USU7BahZ9(object instance)
+		private static void Initialize(object instance)
 		{
 		}
 
@@ -55,8 +55,7 @@ namespace VirtualRouter.Properties
 		[SpecialName]
 		internal static Bitmap GetTimeSpImage()
 		{
-			object @object = ((ResourceManager)GetResourceManager()).GetObject("TimeSp", resourceCulture);
-			return (Bitmap)@object;
+			return (Bitmap)((ResourceManager)GetResourceManager()).GetObject("TimeSp", resourceCulture);
 		}
 
 		private static ResourceManager resourceMan;
